@@ -1,0 +1,37 @@
+using CartoonHead;
+using UnityEngine;
+
+[CreateAssetMenu]
+public class Composition : ScriptableObject
+{
+    /// <summary>
+    /// Number and order of sprites must match what the body controller expects for each part.
+    /// </summary>
+    public Sprite[] Sprites;
+}
+
+[CreateAssetMenu]
+public class ColorLump : ScriptableObject
+{
+    public string Id;
+    public Color32 Basic;
+    public Color32 Line;
+    public Color32 Shade;
+}
+
+[CreateAssetMenu]
+public class EyeColorLump : ScriptableObject
+{
+    public Color32 Base1;
+    public Color32 Base2;
+    public Color32 Subline1;
+    public Color32 Subline2;
+}
+
+[CreateAssetMenu]
+public class Pose : ScriptableObject
+{
+    public Sprite Base;
+    public Sprite Line;
+    public Sprite Subline;
+}
