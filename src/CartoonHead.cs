@@ -1,0 +1,6 @@
+/// <summary>
+/// The project's own namespace, imported by the data and menu scripts; it holds no types yet.
+/// </summary>
+namespace CartoonHead
+{
+}
