@@ -48,8 +48,8 @@ public class Player
                 break;
             case "drag": Drag(Find(words, 2), new Vector2(Number(words[^2]), Number(words[^1]))); break;
             case "up": Deliver<IPointerUpHandler>(Find(words, 0), h => h.OnPointerUp(pointer)); break;
-            case "enter": Deliver<IPointerEnterHandler>(Find(words, 0), h => h.OnPointerEnter(pointer)); break;
-            case "exit": Deliver<IPointerExitHandler>(Find(words, 0), h => h.OnPointerExit(pointer)); break;
+            case "enter": Over<IPointerEnterHandler>(Find(words, 0), h => h.OnPointerEnter(pointer)); break;
+            case "exit": Over<IPointerExitHandler>(Find(words, 0), h => h.OnPointerExit(pointer)); break;
             case "pinch": Fingers(Number(words[1]), 0); break;
             case "twist": Fingers(0, Number(words[1])); break;
             case "scroll": Scroll(Find(words, 1).GetComponent<ScrollRect>(), Number(words[^1])); break;
@@ -95,7 +95,7 @@ public class Player
     /// </summary>
     private static void Click(GameObject g)
     {
-        if (!g.activeInHierarchy) throw new ArgumentException(g.name + " is not shown");
+        if (!Shown(g)) throw new ArgumentException(g.name + " is not on the screen");
         Press(ScreenPoint(g));
         Engine.Frame(() =>
         {
@@ -116,6 +116,15 @@ public class Player
     }
 
     /// <summary>
+    /// Whether the object is active and its centre lies on the screen, where a finger can reach it.
+    /// </summary>
+    private static bool Shown(GameObject g)
+    {
+        Vector2 p = ScreenPoint(g);
+        return g.activeInHierarchy && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
+    }
+
+    /// <summary>
     /// A UI object's rect centre, or where the camera shows a scene object.
     /// </summary>
     private static Vector2 ScreenPoint(GameObject g) => g.transform is RectTransform rt
@@ -130,7 +139,7 @@ public class Player
         pointer.pointerId = finger;
         pointer.position = pointer.pressPosition = ScreenPoint(g);
         pointer.delta = new Vector2(0, 0);
-        if (Camera.main.GetComponent<Physics2DRaycaster>().isActiveAndEnabled && g.GetComponent<BoxCollider2D>() != null && g.activeInHierarchy)
+        if (Camera.main.GetComponent<Physics2DRaycaster>().isActiveAndEnabled && g.GetComponent<BoxCollider2D>() != null && Shown(g))
         {
             Press(pointer.position, () => Send<IPointerDownHandler>(g, h => h.OnPointerDown(pointer)));
             Engine.Frame();
@@ -146,6 +155,15 @@ public class Player
         pointer.delta = delta;
         pointer.position += delta;
         Deliver<IDragHandler>(g, h => h.OnDrag(pointer));
+    }
+
+    /// <summary>
+    /// The held finger moving onto or off a UI object shown on the screen.
+    /// </summary>
+    private static void Over<T>(GameObject g, Action<T> call)
+    {
+        if (Shown(g)) Deliver(g, call);
+        else Debug.Log("missed: " + g.name);
     }
 
     private static void Deliver<T>(GameObject g, Action<T> call)

@@ -60,8 +60,9 @@ public static class Scenes
         check.CanvasUI = canvas.GetComponent<GraphicRaycaster>();
         check.enabled = false;
 
-        Transform menuFrame = Ui("MenuFrame", canvas, 0, -h / 2f - 100, w, 200, typeof(DOTweenAnimation)).transform;
-        Tween(menuFrame, 0, 520);
+        // Contracted, only the first-level tabs show; extended, the frames slide up.
+        Transform menuFrame = Ui("MenuFrame", canvas, 0, -h / 2f + 120, w, 200, typeof(DOTweenAnimation)).transform;
+        Tween(menuFrame, 0, 360);
         var firMenu = Ui("FirMenu", menuFrame, 0, 50, w, 100, typeof(ToggleGroup), typeof(FirMenu)).GetComponent<FirMenu>();
         var secMenu = Ui("SecMenu", menuFrame, 0, -50, w, 100, typeof(ToggleGroup), typeof(SecMenu)).GetComponent<SecMenu>();
         firMenu.ChildMenu = secMenu.transform;
@@ -72,7 +73,7 @@ public static class Scenes
         foreach (Toggle t in secMenu.Toggles) t.group = secMenu.GetComponent<ToggleGroup>();
 
         Transform goodsFrame = Ui("GoodsFrame", canvas, 0, -h / 2f - 120, w, 240, typeof(DOTweenAnimation)).transform;
-        Tween(goodsFrame, 0, 300);
+        Tween(goodsFrame, 0, 360);
         GameObject scrollView = Ui("Scroll View", goodsFrame, 0, 0, w, 240, typeof(ScrollRect), typeof(UIScroll));
         Transform viewport = Ui("Viewport", scrollView.transform, 0, 0, w, 240).transform;
         GameObject thirMenuObj = Ui("ThirMenu", viewport, 0, 0, w, 240, typeof(ToggleGroup), typeof(GridLayoutGroup), typeof(ThirMenu));
@@ -108,7 +109,7 @@ public static class Scenes
         Ui("TrashImage", trash.transform, 0, 0, 100, 100, typeof(Image));
         trash.GetComponent<DeleteTrigger>().CanvasUI = canvas.GetComponent<GraphicRaycaster>();
 
-        GameObject arrow = Btn("Arrow", canvas, w / 2f - 60, -h / 2f + 60, ui.OnArrowBtnClick).gameObject;
+        GameObject arrow = Btn("Arrow", canvas, w / 2f - 60, -h / 2f + 270, ui.OnArrowBtnClick).gameObject;
         UIArrow uiArrow = arrow.AddComponent<UIArrow>();
         uiArrow.ArrowUp = arrow.GetComponent<Image>().sprite = Art("UI/arrow_up");
         uiArrow.ArrowUpPressed = Art("UI/arrow_up_pressed");
