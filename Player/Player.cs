@@ -64,7 +64,7 @@ public class Player
     /// <summary>
     /// Runs the frames of that many seconds.
     /// </summary>
-    public void Wait(float seconds)
+    private static void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds / Engine.Step); i++) Engine.Frame();
     }
@@ -192,8 +192,8 @@ public class Player
             TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
             Input.touches = new[]
             {
-                new Touch { fingerId = 0, position = centre - offset, phase = phase },
-                new Touch { fingerId = 1, position = centre + offset, phase = phase },
+                new Touch { position = centre - offset, phase = phase },
+                new Touch { position = centre + offset, phase = phase },
             };
             Engine.Frame();
         }

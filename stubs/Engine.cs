@@ -26,7 +26,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool Building;
         internal static string PendingScene;
-        public static int FrameCount { get; private set; }
+        private static int FrameCount;
 
         internal class Routine
         {
@@ -79,7 +79,7 @@ namespace UnityEngine
             Building = true;
             try { Scenes[scene](); }
             finally { Building = false; }
-            foreach (GameObject g in Roots.ToList().SelectMany(r => Tree(r, true)).ToList()) Activate(g);
+            foreach (Behaviour b in Roots.ToList().SelectMany(r => Tree(r, true)).SelectMany(g => g.components.OfType<Behaviour>()).Where(b => !b.awoken).ToList()) Wake(b);
         }
 
         /// <summary>
