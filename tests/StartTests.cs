@@ -58,6 +58,18 @@ public class StartTests
         Assert.True(At("Canvas/GuidePanel").activeSelf);
         Assert.False(At<Physics2DRaycaster>("Main Camera").enabled);
         Assert.False(BodyController.Instance.enabled);
+        Assert.Contains("missed: Body", second.Play("down Character/Body"));
+    }
+
+    [Fact]
+    public void TapsReachOnlyWhatIsOnTheScreen()
+    {
+        using var game = Game.Main();
+        Assert.Throws<System.ArgumentException>(() => game.Play("click Canvas/ClearBtn"));
+        Assert.Throws<System.ArgumentException>(() => game.Play("click Canvas/NoSuchBtn"));
+        game.Play("click Canvas/Arrow", "wait 0.5");
+        Assert.Throws<System.ArgumentException>(() => game.Play("click Canvas/DownBtns/AddBtn"));
+        Assert.Equal(1, At("Character").transform.childCount);
     }
 
     [Fact]
