@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Builds the game's scenes in code, as the engine would load them: the objects, names, components
@@ -34,8 +35,9 @@ public static class Scenes
         background.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
         Transform character = Node("Character", null).transform;
         Transform stickers = Node("Stickers", null).transform;
-        GameObject body = Body(character);
         GameObject bodyPrefab = Engine.Prefab(Body(null));
+        GameObject body = Object.Instantiate(bodyPrefab, character, false);
+        body.name = "Body";
         GameObject stickerPrefab = Engine.Prefab(Node("Sticker", null, typeof(SpriteRenderer), typeof(DecorationInteractionController)));
         stickerPrefab.GetComponent<SpriteRenderer>().sortingLayerName = "Decoration";
         GameObject itemToggle = Engine.Prefab(Tab("ItemToggle", null, 0, 0));
