@@ -70,7 +70,8 @@ public class Player
     }
 
     /// <summary>
-    /// The object at a path made of the words after the command, less the last numbers.
+    /// The object at a path of names from a scene root joined by "/", or #N for the Nth child;
+    /// inactive objects are found too.
     /// </summary>
     public static GameObject Find(string path)
     {
@@ -85,6 +86,9 @@ public class Player
         return g;
     }
 
+    /// <summary>
+    /// The object at the path made of the words after the command, less the last numbers.
+    /// </summary>
     private static GameObject Find(string[] words, int numbers) => Find(string.Join(" ", words.Skip(1).Take(words.Length - 1 - numbers)));
 
     private static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
