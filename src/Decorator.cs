@@ -31,8 +31,7 @@ public class Decorator
                 break;
             case "Color":
                 ColorLump colorLump = Resources.Load<ColorLump>(unit.Value);
-                // Colour units take no target and dye through the body controller.
-                BodyController.Instance.Dye(colorLump);
+                BodyController.Instance.Dye(colorLump, target);
                 break;
             case "Pose":
                 Pose pose = Resources.Load<Pose>(unit.Value);

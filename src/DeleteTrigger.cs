@@ -59,7 +59,7 @@ public class DeleteTrigger : MonoBehaviour , IPointerEnterHandler, IPointerExitH
         trashImage.localScale = Vector3.one;
         // Locked stays true while the pointer is still down, so removal only happens once the
         // press has been released.
-        if (BodyController.Instance.Body.GetComponent<InteractionController>().Locked)
+        if (TargetObject.GetComponent<InteractionController>().Locked)
         {
             return;
         }

@@ -26,6 +26,8 @@ public class FigureTests
         Assert.Equal(hidden - 250, Y(Trash), 1);
         game.Play("drag Stickers/#0 128 0");
         Assert.Equal(1, stickers.GetChild(0).position.x, 2);
+        game.Play("enter " + Trash, "exit " + Trash, "wait 0.5");
+        Assert.Equal(2, stickers.childCount);
         game.Play("enter " + Trash, "up Stickers/#0", "exit " + Trash, "wait 0.5");
         Assert.Equal(1, stickers.childCount);
 

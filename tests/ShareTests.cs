@@ -64,11 +64,10 @@ public class ShareTests
         Assert.Equal("normal_base", Sprite("Clothes/Outer/Pose/Base"));
         Assert.Equal("Arm", Slot("Clothes/Outer/Pose/Base").sortingLayerName);
 
-        game.Play("click " + Fir + "Faces");
         var template = new Template();
         template.UnitList.Add(new Unit("top", "Clothes/Upper", "Clothes/upper2", "Sprite"));
-        template.UnitList.Add(new Unit("skin", "Faces/Skin", "ColorLumps/Skin/b", "Color"));
         template.UnitList.Add(new Unit("arm", "Clothes/Outer", "Pose/Outer2", "Pose"));
+        template.UnitList.Add(new Unit("skin", "Faces/Skin", "ColorLumps/Skin/b", "Color"));
         new Decorator(BodyController.Instance.Body).LoadTemplate(template);
         Assert.Equal("upper2", Sprite("Clothes/Upper"));
         Assert.Equal(Resources.Load<ColorLump>("ColorLumps/Skin/b").Basic, (Color32)Slot("Faces/Skin/Base").color);
