@@ -129,6 +129,4 @@ public class FigureTests
     }
 
     private static float X(string path) => At(path).transform.localPosition.x;
-
-    private static float Y(string path) => At(path).transform.localPosition.y;
 }

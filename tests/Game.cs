@@ -51,6 +51,11 @@ public sealed class Game : IDisposable
 
     public static T At<T>(string path) => At(path).GetComponent<T>();
 
+    /// <summary>
+    /// The object's local height, to see a tween move it.
+    /// </summary>
+    public static float Y(string path) => At(path).transform.localPosition.y;
+
     public static SpriteRenderer Slot(string path) => At<SpriteRenderer>("Character/Body/" + path);
 
     /// <summary>

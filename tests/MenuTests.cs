@@ -6,8 +6,6 @@ using static Game;
 
 public class MenuTests
 {
-    private static float Y(string path) => At(path).transform.localPosition.y;
-
     [Fact]
     public void ArrowExtendsTheMenuWithTheFirstTabsAndContractsIt()
     {
