@@ -135,6 +135,8 @@ public class SecMenu : MonoBehaviour
             // Marks the next toggle change as a restore, so the saved option is shown on but not
             // applied again.
             ChildMenu.GetComponent<ThirMenu>().IsSimulative = true;
+            // A later switch-off looks the restored option up by this index.
+            UIController.Instance.ThirIndex = thirIndex;
             toggles[thirIndex].isOn = true;
         }
         // Cleared in every case so a later user tap is treated as a real choice.

@@ -209,6 +209,10 @@ public class UIController : MonoBehaviour {
     public void OnCancelBtnClick()
     {
         SharePanel.SetActive(false);
+        // Each screenshot makes a new texture and sprite, so the closed one's are released.
+        Image shareImage = SharePanel.transform.Find("ShareFrame/AvatarImage").GetComponent<Image>();
+        Destroy(shareImage.sprite.texture);
+        Destroy(shareImage.sprite);
         Raycaster.enabled = true;
         BodyController.Instance.enabled = true;
         AudioManager.Instance.PlayAudioEffect("effect_button");

@@ -83,10 +83,11 @@ namespace UnityEngine
     {
         internal bool real;
         public Rect rect;
+        public Texture2D texture { get; private set; }
         internal override bool Alive => real && base.Alive;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-            => new Sprite { name = texture.name, real = true, rect = rect };
+            => new Sprite { name = texture.name, real = true, rect = rect, texture = texture };
     }
 
     public class SpriteRenderer : Component

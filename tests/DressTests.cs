@@ -41,6 +41,13 @@ public class DressTests
             Assert.Equal(eye, Colour("Faces/Eye/" + side + "/Base1"));
         }
         Assert.Null(Sprite("Faces/Eye/Part1"));
+
+        // A restored option switched off is looked up in its own category, here one of one item.
+        SecItem dresses = Data.Instance.DataItem.FirItems[2].SecItems[0];
+        dresses.ThirItems = new[] { dresses.ThirItems[0] };
+        game.Play("click " + Fir + "Clothes", "click " + Item + "0", "click " + Sec + "1", "click " + Item + "1", "click " + Sec + "0", "click " + Item + "0");
+        Assert.Null(Sprite("Clothes/Dress"));
+        Assert.False(Recorded("20"));
     }
 
     [Fact]
