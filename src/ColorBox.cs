@@ -152,27 +152,27 @@ public class ColorBox : MonoBehaviour
     {
         // The slot's colours are cleared before the new sprite goes in.
         BodyController.Instance.ResetColor();
-        string dir = dataItems.FirItems[UIController.Instance.FirIndex]
+        string path = dataItems.FirItems[UIController.Instance.FirIndex]
                               .SecItems[UIController.Instance.SecIndex]
                               .ThirItems[UIController.Instance.ThirIndex].ColorPath[toggle.GetComponent<LumpIdentify>().Index];
-        Sprite spr = Resources.Load<Sprite>(dir);
+        Sprite spr = Resources.Load<Sprite>(path);
         BodyController.Instance.ChangeSprite(spr);
     }
     private void DyeColor(Toggle toggle)
     {
-        string dir = dataItems.FirItems[UIController.Instance.FirIndex]
+        string path = dataItems.FirItems[UIController.Instance.FirIndex]
                       .SecItems[UIController.Instance.SecIndex]
                       .ColorLump[toggle.GetComponent<LumpIdentify>().Index - offset];
-        ColorLump spr = Resources.Load<ColorLump>(dir);
-        BodyController.Instance.Dye(spr);
+        ColorLump lump = Resources.Load<ColorLump>(path);
+        BodyController.Instance.Dye(lump);
     }
     private void DyeEyeColor(Toggle toggle)
     {
-        string dir = dataItems.FirItems[UIController.Instance.FirIndex]
+        string path = dataItems.FirItems[UIController.Instance.FirIndex]
                       .SecItems[UIController.Instance.SecIndex]
                       .ColorLump[toggle.GetComponent<LumpIdentify>().Index - offset];
-        EyeColorLump spr = Resources.Load<EyeColorLump>(dir);
+        EyeColorLump lump = Resources.Load<EyeColorLump>(path);
         // this.dir is the inspector-set side, so each ColorBox colours one eye.
-        BodyController.Instance.DyeEye(spr, this.dir);
+        BodyController.Instance.DyeEye(lump, this.dir);
     }
 }

@@ -81,15 +81,15 @@ public class ThirMenu : MonoBehaviour
                     if (thirItems[index].PropsSprite.Contains("dress"))
                     {
                         // A dress blanks the upper and lower slots and resets the rest.
-                        foreach (var item2 in garment)
+                        foreach (var slot in garment)
                         {
-                            if (item2.name == "Upper" || item2.name == "Lower")
+                            if (slot.name == "Upper" || slot.name == "Lower")
                             {
-                                item2.GetComponent<SpriteRenderer>().sprite = new Sprite();
+                                slot.GetComponent<SpriteRenderer>().sprite = new Sprite();
                             }
                             else
                             {
-                                BodyController.Instance.ResetSlot(item2);
+                                BodyController.Instance.ResetSlot(slot);
                             }
                         }
                     }

@@ -64,7 +64,7 @@ public class UIScroll : MonoBehaviour, IBeginDragHandler,IEndDragHandler {
         };
     }
 
-    public void OnScrollThirContent(Vector2 test)
+    public void OnScrollThirContent(Vector2 position)
     {
         // Keeps the duplicate content aligned with the scrolled content.
         ThirContentDup.anchoredPosition = Content.anchoredPosition;
