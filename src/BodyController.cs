@@ -157,7 +157,7 @@ public class BodyController : MonoBehaviour
     public void RemoveBody()
     {
         List<Transform> bodyList = UIController.Instance.BodyList;
-        int index = bodyList.IndexOf(Body.transform);
+        int index = bodyList.IndexOf(Body);
         // Returns when Body is not in the list or is the first entry, so there is always a figure
         // left to fall back on.
         if(index <= 0)
@@ -343,9 +343,6 @@ public class BodyController : MonoBehaviour
         SpriteRenderer baseSpr = OuterTran.Find("Pose/Base").GetComponent<SpriteRenderer>();
         SpriteRenderer lineSpr = OuterTran.Find("Pose/Line").GetComponent<SpriteRenderer>();
         SpriteRenderer sublineSpr = OuterTran.Find("Pose/Subline").GetComponent<SpriteRenderer>();
-        ThirItem thirItem = Data.Instance.DataItem.FirItems[UIController.Instance.FirIndex]
-            .SecItems[UIController.Instance.SecIndex]
-            .ThirItems[UIController.Instance.ThirIndex];
         baseSpr.sortingLayerName = "Skin";
         lineSpr.sortingLayerName = "Skin";
         sublineSpr.sortingLayerName = "Skin";

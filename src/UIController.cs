@@ -83,7 +83,7 @@ public class UIController : MonoBehaviour {
         AudioManager.Instance.PlayAudioEffect("effect_button");
         Transform body = BodyController.Instance.Body;
         GameObject newBody = Instantiate(BodyPrefab,Character,false);
-        newBody.transform.localPosition = body.transform.localPosition;
+        newBody.transform.localPosition = body.localPosition;
         newBody.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder = BodyController.Instance.Body.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder;
         BodyList.Add(newBody.transform);
         BodyList.Remove(body);
@@ -108,7 +108,7 @@ public class UIController : MonoBehaviour {
             GameObject newBody = Instantiate(BodyPrefab, Character, false);
             // Each new figure sits 0.3 beside the last one, moving left once x passes 1. For
             // example, x 1.2 gives 0.9 and x 0.5 gives 0.8.
-            if (lastBody.transform.localPosition.x > 1)
+            if (lastBody.localPosition.x > 1)
             {
                 newBody.transform.localPosition = new Vector3(lastBody.localPosition.x - 0.3f, lastBody.localPosition.y, lastBody.localPosition.z);
             }else
